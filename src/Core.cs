@@ -5,6 +5,8 @@ using System.Linq;
 using MelonLoader;
 using UnityEngine;
 
+[assembly: MelonInfo(typeof(Moon_Items.Core), "Moon Items", "1.0.0", "Moon Items")]
+
 namespace Moon_Items
 {
     /// <summary>
