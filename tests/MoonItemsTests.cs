@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using HarmonyLib;
 using MelonLoader;
-using Moon_Items;
 using Moon_Items.Items;
 using UnityEngine;
 using Xunit;
