@@ -183,9 +183,9 @@ namespace Moon_Items
             // merged in before the moon checks below.
             List<Item> items = noInventory ? new List<Item>() : player.GetAllItems(false);
 
-            Item ram = items.Find(item4 => item4 is RandomAccessMemory);
-            Item snapshot = items.Find(item4 => item4 is Snapshot);
-            List<Item> frankensteins = items.Where(item4 => item4 is Frankenstein).ToList();
+            Item ram = items.Find(item => item is RandomAccessMemory);
+            Item snapshot = items.Find(item => item is Snapshot);
+            List<Item> frankensteins = items.Where(item => item is Frankenstein).ToList();
 
             if (ram != null)
             {
@@ -208,22 +208,22 @@ namespace Moon_Items
 				items.AddRange(franky.StitchedItems);
             }
 
-			if (items.Exists((item4) => item4 is Items.HalfMoon)) //Opposite tile simple calc
+			if (items.Exists((item) => item is Items.HalfMoon)) //Opposite tile simple calc
             {
                 // Point mirror through the centre. On a 6x6 grid, tile (1,4) maps to (4,1).
                 Tile tile = gridData.GetAvailableTileAtCoordinates(gridData.Dimensions.x - 1 - lastTile.Coordinates.x, gridData.Dimensions.y - 1 - lastTile.Coordinates.y);
 
-                if (tile != null && !currentTiles.Exists((tile4) => tile4 == tile))
+                if (tile != null && !currentTiles.Exists((usedTile) => usedTile == tile))
                 {
                     __result.Add(new TileSelection(tile, TileSelectionMethod.SpecialTiles, tile.IsDisplayingAsVariableLetter(tileSelectionManager)));
                 }
             }
 			
-            if (items.Exists((item4) => item4 is Items.SmilingMoon)) //Random Tiles
+            if (items.Exists((item) => item is Items.SmilingMoon)) //Random Tiles
             {
                 // Only the first Smiling Moon found is used, so duplicates share one destination
                 // table.
-                Items.SmilingMoon moon = items.FirstOrDefault((item4) => item4 is Items.SmilingMoon) as Items.SmilingMoon;
+                Items.SmilingMoon moon = items.FirstOrDefault((item) => item is Items.SmilingMoon) as Items.SmilingMoon;
 
                 // Indexing by the last tile's coordinates assumes RandomTiles covers the grid. It
                 // is sized 6x6 in OnAcquire.
@@ -234,7 +234,7 @@ namespace Moon_Items
                 }
             }
 
-            if (items.Exists((item4) => item4 is Items.CrescentMoon)) //Corners
+            if (items.Exists((item) => item is Items.CrescentMoon)) //Corners
             {
 				List<Tile> tiles = new List<Tile>()
 				{
@@ -246,8 +246,8 @@ namespace Moon_Items
 
 				// A corner that is unavailable comes back null and is skipped along with tiles
 				// already used.
-				__result.AddRange(tiles.Where(tile2 => tile2 != null && !currentTiles.Contains(tile2)).Select(tile2 =>
-					 new TileSelection(tile2, TileSelectionMethod.SpecialTiles, tile2.IsDisplayingAsVariableLetter(tileSelectionManager))));
+				__result.AddRange(tiles.Where(corner => corner != null && !currentTiles.Contains(corner)).Select(corner =>
+					 new TileSelection(corner, TileSelectionMethod.SpecialTiles, corner.IsDisplayingAsVariableLetter(tileSelectionManager))));
 			}
         }
     }
