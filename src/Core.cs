@@ -183,29 +183,26 @@ namespace Moon_Items
             // merged in before the moon checks below.
             List<Item> items = noInventory ? new List<Item>() : player.GetAllItems(false);
 
-            Item ram = items.Find(item => item is RandomAccessMemory);
-            Item snapshot = items.Find(item => item is Snapshot);
+            RandomAccessMemory ram = items.Find(item => item is RandomAccessMemory) as RandomAccessMemory;
+            Snapshot snapshot = items.Find(item => item is Snapshot) as Snapshot;
             List<Item> frankensteins = items.Where(item => item is Frankenstein).ToList();
 
             if (ram != null)
             {
-                RandomAccessMemory random = ram as RandomAccessMemory;
-                items.AddRange(random.ItemsInMemory);
+                items.AddRange(ram.ItemsInMemory);
             }
 
             if (snapshot != null)
             {
-                Snapshot s = snapshot as Snapshot;
-                if (s.SnapshottedItem != null)
+                if (snapshot.SnapshottedItem != null)
                 {
-                    items.Add(s.SnapshottedItem);
+                    items.Add(snapshot.SnapshottedItem);
                 }
             }
 
-            foreach (Item frank in frankensteins)
+            foreach (Frankenstein frankenstein in frankensteins)
             {
-				Frankenstein franky = frank as Frankenstein;
-				items.AddRange(franky.StitchedItems);
+				items.AddRange(frankenstein.StitchedItems);
             }
 
 			if (items.Exists((item) => item is Items.HalfMoon)) //Opposite tile simple calc
