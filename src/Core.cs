@@ -28,15 +28,15 @@ namespace Moon_Items
 
         public override void OnApplicationStart()
         {
-            string modspath = System.IO.Path.Combine(Application.dataPath, "../Mods/moonsprites");
-            string datapath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)
+            string modsPath = System.IO.Path.Combine(Application.dataPath, "../Mods/moonsprites");
+            string assemblyPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)
                                   + "/moonsprites";
             // The Mods folder next to the game data is tried first. The folder holding this
             // assembly is the fallback, so either install layout works.
-            var assetBundle = AssetBundle.LoadFromFile(modspath) ?? AssetBundle.LoadFromFile(datapath);
+            var assetBundle = AssetBundle.LoadFromFile(modsPath) ?? AssetBundle.LoadFromFile(assemblyPath);
             if (assetBundle == null)
             {
-                MelonLogger.Warning("[MoonItems] We couldn't find the item bundle from " + modspath + " or " + datapath);
+                MelonLogger.Warning("[MoonItems] We couldn't find the item bundle from " + modsPath + " or " + assemblyPath);
                 // Without a bundle the dictionary stays empty, and every moon item falls back to
                 // the full moon sprite in the GetSprite prefix.
                 return;
