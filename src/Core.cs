@@ -23,7 +23,7 @@ namespace Moon_Items
 
         public override void OnInitializeMelon()
         {
-            base.LoggerInstance.Msg("[MoonItems] Initialized.");
+            LoggerInstance.Msg("[MoonItems] Initialized.");
         }
 
         public override void OnApplicationStart()
@@ -172,12 +172,12 @@ namespace Moon_Items
         private static void Postfix(List<TileSelection> __result, GridData gridData, List<Tile> currentTiles, TileSelectionManager tileSelectionManager, bool noInventory)
         {
             // With no tile selected yet there is no position to teleport from.
-            if(currentTiles.Count() == 0)
+            if(currentTiles.Count == 0)
             {
                 return;
             }
 
-            Tile lastTile = currentTiles[currentTiles.Count() - 1];
+            Tile lastTile = currentTiles[currentTiles.Count - 1];
             Player player = GameStatics.GetPlayer();
             // Copies held by RAM, Snapshot and Frankenstein also count, so their contents are
             // merged in before the moon checks below.
