@@ -163,7 +163,7 @@ namespace Moon_Items
     }
 
     [HarmonyPatch(typeof(GridUtilitySingleton), "GetValidNextTiles")]
-    static class GridUtilitySingleton_GetValidNextTiles_patch
+    static class GridUtilitySingleton_GetValidNextTiles_Patch
     {
         /// <summary>
         /// Adds the moon teleport targets to the game's list of legal next tiles. Tiles already in
